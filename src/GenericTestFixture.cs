@@ -79,8 +79,8 @@ namespace MileZo.TestingFramework
 
                     RootServiceProviderInitCompleted(_serviceProvider);
                     
-                    // AsyncLocal output is set on the building flow only; other flows see the
-                    // helper stored by SetOutputHelper only if they call SetOutput themselves.
+                    // AsyncLocal output is set on the building flow; later tests hand theirs on
+                    // through SetOutputHelper.
                     _serviceProvider.GetService<Logging.Accessors.ITestOutputHelperAccessor>().SetOutput(this.TestOutputHelper);
               
                 }
@@ -97,12 +97,12 @@ namespace MileZo.TestingFramework
         }
        
         /// <summary>
-        /// Only stores the helper; it reaches the logging accessor once, when the provider is
-        /// built.
+        /// Stores the helper and, once the provider is built, hands it to the logging accessor.
         /// </summary>
         public virtual void SetOutputHelper(ITestOutputHelper testOutputHelper)
         {
             this.TestOutputHelper = testOutputHelper;
+            _serviceProvider?.GetService<Logging.Accessors.ITestOutputHelperAccessor>().SetOutput(testOutputHelper);
         }
         
         /// <summary>

@@ -46,7 +46,7 @@ namespace MileZo.TestingFramework
             while (!Directory.Exists(checkPath))
             {
                 // At the filesystem root the search stops and returns a path that does not exist.
-                if (Directory.GetParent(checkPath) == null)
+                if (Directory.GetParent(checkPath)?.Parent == null)
                 {
                     break;
                 }

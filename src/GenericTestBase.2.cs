@@ -108,8 +108,7 @@ namespace MileZo.TestingFramework
         /// </summary>
         protected void ScopedServiceProvider(Action<IServiceProvider> serviceAction)
         {
-            // The scope is not disposed after the callback returns.
-            var scope = ServiceProvider.CreateScope();
+            using var scope = ServiceProvider.CreateScope();
             serviceAction(scope.ServiceProvider);
         }
         

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace MileZo.TestingFramework
 {
@@ -18,7 +17,7 @@ namespace MileZo.TestingFramework
             {
                 try
                 {
-                    var constructorParameterInfos = info.GetParameters().ToArray();
+                    var constructorParameterInfos = info.GetParameters();
                     var constructorParameters = new List<object>();
                     foreach (var parameterInfo in constructorParameterInfos)
                     {
@@ -37,7 +36,6 @@ namespace MileZo.TestingFramework
                 catch (Exception e)
                 {
                     exceptions.Add(e);
-                    continue;
                 }
             }
 

@@ -74,7 +74,7 @@ namespace MileZo.TestingFramework.Logging.Accessors
         public ITestOutputHelper GetCurrentOutput()
         {
             // Falls back to the null helper so callers never receive null.
-            return OUTPUT_CURRENT?.Value?.Output ?? NullTestOutputHelper.Instance;
+            return OUTPUT_CURRENT.Value?.Output ?? NullTestOutputHelper.Instance;
         }
 
         public string AccessorId { get; } = Guid.NewGuid().ToString();
